@@ -1,0 +1,13 @@
+using System.Collections;
+using UnityEngine;
+
+namespace PriveLio
+{
+    public static class TaskManager
+    {
+        public static Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Platform.Info.StartCoroutine(routine);
+        }
+    }
+}
