@@ -1,9 +1,11 @@
 // The start: it does Unity's part. It builds what the game scene and its prefabs hold, then plays
 // 60 frames a second and reads a command a line from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using PriveLio.SocialAPI;
 
 public static class Program {
 	const float frameTime = 1 / 60f;
@@ -60,6 +62,10 @@ public static class Program {
 		}
 	}
 
+	static void Answer(bool answer) {
+		Console.WriteLine("Answer " + answer);
+	}
+
 	static void Main(string[] args) {
 		fitHeight = args.Length > 1 && args[1] == "FitHeight";
 		StartGame(args.Length > 0 ? args[0] : "EASY");
@@ -97,7 +103,30 @@ public static class Program {
 			case "new":
 				StartGame(rest);
 			break;
-			case "show":
+			case "login":
+			Boaster.FacebookReadyToPublish(Answer);
+		break;
+		case "post":
+			Boaster.FacebookPost(rest, Answer);
+			Play(frameTime);
+		break;
+		case "feed":
+			Boaster.FacebookPost(rest.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]), new Dictionary<string, string[]>(), Answer);
+			Play(frameTime);
+		break;
+		case "image":
+			var words = rest.Split(new[] { ' ' }, 2);
+			Boaster.FacebookPostImage(words[0] == "-" ? null : new Texture2D(64, 64) { name = words[0] }, words.Length > 1 ? words[1] : "", Answer);
+			Play(frameTime);
+		break;
+		case "like":
+			Boaster.FacebookLikePage(rest, Answer);
+			Play(frameTime);
+		break;
+		case "tweet":
+			Boaster.Twit(rest, Answer);
+		break;
+		case "show":
 				var manager = GameManager.Instance;
 				Console.WriteLine(manager.GameState + " score " + manager.Score + " time " + manager.PlayTime.ToString("F2", CultureInfo.InvariantCulture));
 				foreach(var gameObject in Engine.objects.Where(o => o.activeInHierarchy)) {

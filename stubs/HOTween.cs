@@ -56,7 +56,7 @@ namespace Holoville.HOTween {
 					t = t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
 				break;
 			}
-			member.SetValue(target, startValue + (parms.endValue - startValue) * t);
+			member.SetValue(target, startValue * (1 - t) + parms.endValue * t);
 		}
 	}
 
@@ -70,7 +70,7 @@ namespace Holoville.HOTween {
 
 		List<Item> items = new List<Item>();
 		SequenceParms parms;
-		float duration, elapsed;
+		internal float duration, elapsed;
 		bool completed;
 
 		public Sequence(SequenceParms parms = null) {
@@ -124,10 +124,6 @@ namespace Holoville.HOTween {
 			return true;
 		}
 
-		internal bool Advance(float deltaTime) {
-			return Goto(elapsed + deltaTime);
-		}
-
 		internal void Complete() {
 			Goto(Math.Max(duration, elapsed));
 		}
@@ -137,7 +133,7 @@ namespace Holoville.HOTween {
 		class Runner : MonoBehaviour {
 			void Update() {
 				foreach(var sequence in playing.ToArray()) {
-					if(playing.Contains(sequence) && sequence.Advance(Time.deltaTime)) playing.Remove(sequence);
+					if(playing.Contains(sequence) && sequence.Goto(sequence.elapsed + Time.deltaTime)) playing.Remove(sequence);
 				}
 			}
 		}

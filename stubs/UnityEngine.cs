@@ -25,8 +25,6 @@ namespace UnityEngine {
 					behaviour.started = true;
 					behaviour.Send("Start");
 				}
-			}
-			foreach(var behaviour in behaviours) {
 				if(behaviour.gameObject.activeInHierarchy) behaviour.Send("Update");
 			}
 			foreach(var invoke in invokes.ToArray()) {
@@ -70,7 +68,7 @@ namespace UnityEngine {
 				foreach(var child in Engine.objects.Where(o => o.transform.parent == gameObject.transform).ToList()) Destroy(child);
 				foreach(var component in gameObject.components) component.destroyed = true;
 			}
-			if(obj != null) obj.destroyed = true;
+			obj.destroyed = true;
 		}
 
 		public static T FindObjectOfType<T>() where T : Component {
@@ -107,7 +105,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public GameObject(string name = "GameObject") {
+		public GameObject(string name) {
 			this.name = name;
 			activeSelf = true;
 			transform = AddComponent<Transform>();
@@ -250,7 +248,6 @@ namespace UnityEngine {
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute {
 		public Type type;
 
@@ -271,10 +268,6 @@ namespace UnityEngine {
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) {
 			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-		}
-
-		public static Vector3 operator -(Vector3 a, Vector3 b) {
-			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		}
 
 		public static Vector3 operator *(Vector3 a, float d) {
@@ -311,8 +304,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		public static float deltaTime, time;
 	}
 
 	public static class Random {

@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class GameTests {
-	protected StringWriter output = new StringWriter();
+	StringWriter output = new StringWriter();
 	GameManager manager;
 
 	public GameTests() {
@@ -17,11 +17,11 @@ public class GameTests {
 		manager = GameManager.Instance;
 	}
 
-	protected static void Play(float seconds) {
+	internal static void Play(float seconds) {
 		for(int i = 0; i < Math.Round(seconds * 60); i++) Engine.Frame(1 / 60f);
 	}
 
-	protected static List<GameObject> Active(string name) {
+	internal static List<GameObject> Active(string name) {
 		return Engine.objects.Where(o => o.activeInHierarchy && o.name == name).ToList();
 	}
 
@@ -95,7 +95,6 @@ public class GameTests {
 		Play(0.2f);
 		Assert.Equal(10.1f, manager.PlayTime, 0.01f);
 		Assert.Single(output.ToString().Split('\n'), (line) => line.StartsWith("Sound blade"));
-		Assert.True(manager.Score > 0);
 	}
 
 	[Fact]

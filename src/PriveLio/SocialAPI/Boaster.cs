@@ -49,7 +49,7 @@ namespace PriveLio.SocialAPI
 
         public static void Twit(string message, System.Action<bool> callback=null)
         {
-
+            TaskManager.StartCoroutine(coTwit(message, callback));
         }
 
         /// <summary>
@@ -82,6 +82,29 @@ namespace PriveLio.SocialAPI
             // Stays true for the rest of the session, because no shown code ever sets it back to
             // false.
             fbInit = true;
+        }
+
+        private static IEnumerator coTwit(string message, System.Action<bool> callback)
+        {
+            twCancel = false;
+            twDone = false;
+
+            // Signs in once per session; the plug-in's events reach the handlers below.
+            if (!twInit)
+            {
+                Twitter.loginFailedEvent += twitterLoginFailed;
+                Twitter.postFailedEvent += twitterPostFailed;
+                Twitter.postSucceededEvent += twitterPostSucceeded;
+                Twitter.Login();
+                twInit = true;
+            }
+
+            Twitter.Post(message);
+
+            while (twDone == false && !twCancel)
+                yield return 0;
+
+            Platform.SafeCallback(callback, twDone);
         }
 
         private static IEnumerator coFacebookLikePage(string url, System.Action<bool> callback)
