@@ -40,6 +40,20 @@ public static class Program {
 		foreach(var clip in new[] { "blade1", "blade2", "die" }) {
 			Resources.Add(clip, new AudioClip { name = clip });
 		}
+
+		var menu = Mold("Menu");
+		var waterFall = menu.AddComponent<tk2dUIWaterFall>();
+		waterFall.side = WATERFALL_SIDE.DOWN;
+		waterFall.itemOffset = 60;
+		waterFall.items = new GameObject[3];
+		for(int i = 0; i < 3; i++) {
+			waterFall.items[i] = new GameObject("Item" + i);
+			waterFall.items[i].AddComponent<Collider>();
+			var icon = Mold("Icon" + i);
+			icon.AddComponent<ChainEffect>();
+			icon.SetActive(true);
+		}
+		menu.SetActive(true);
 	}
 
 	static GameObject Mold(string name) {
