@@ -118,29 +118,29 @@ public static class Program {
 				StartGame(rest);
 			break;
 			case "login":
-			Boaster.FacebookReadyToPublish(Answer);
-		break;
-		case "post":
-			Boaster.FacebookPost(rest, Answer);
-			Play(frameTime);
-		break;
-		case "feed":
-			Boaster.FacebookPost(rest.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]), new Dictionary<string, string[]>(), Answer);
-			Play(frameTime);
-		break;
-		case "image":
-			var words = rest.Split(new[] { ' ' }, 2);
-			Boaster.FacebookPostImage(words[0] == "-" ? null : new Texture2D(64, 64) { name = words[0] }, words.Length > 1 ? words[1] : "", Answer);
-			Play(frameTime);
-		break;
-		case "like":
-			Boaster.FacebookLikePage(rest, Answer);
-			Play(frameTime);
-		break;
-		case "tweet":
-			Boaster.Twit(rest, Answer);
-		break;
-		case "show":
+				Boaster.FacebookReadyToPublish(Answer);
+			break;
+			case "post":
+				Boaster.FacebookPost(rest, Answer);
+				Play(frameTime);
+			break;
+			case "feed":
+				Boaster.FacebookPost(rest.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]), new Dictionary<string, string[]>(), Answer);
+				Play(frameTime);
+			break;
+			case "image":
+				var words = rest.Split(new[] { ' ' }, 2);
+				Boaster.FacebookPostImage(words[0] == "-" ? null : new Texture2D(64, 64) { name = words[0] }, words.Length > 1 ? words[1] : "", Answer);
+				Play(frameTime);
+			break;
+			case "like":
+				Boaster.FacebookLikePage(rest, Answer);
+				Play(frameTime);
+			break;
+			case "tweet":
+				Boaster.Twit(rest, Answer);
+			break;
+			case "show":
 				var manager = GameManager.Instance;
 				Console.WriteLine(manager.GameState + " score " + manager.Score + " time " + manager.PlayTime.ToString("F2", CultureInfo.InvariantCulture));
 				foreach(var gameObject in Engine.objects.Where(o => o.activeInHierarchy)) {
