@@ -69,15 +69,15 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 			OnDownLane(lanes[1]);
 		}
 
-		if(Input.GetKeyDown (KeyCode.Alpha3)) {
+		if(Input.GetKeyDown (KeyCode.Alpha3) && lanes.Count > 2) {
 			OnDownLane(lanes[2]);
 		}
 
-		if(Input.GetKeyDown (KeyCode.Alpha4)) {
+		if(Input.GetKeyDown (KeyCode.Alpha4) && lanes.Count > 3) {
 			OnDownLane(lanes[3]);
 		}
 
-		if(Input.GetKeyDown (KeyCode.Alpha5)) {
+		if(Input.GetKeyDown (KeyCode.Alpha5) && lanes.Count > 4) {
 			OnDownLane(lanes[4]);
 		}
 		

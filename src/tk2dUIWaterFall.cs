@@ -45,10 +45,11 @@ public class tk2dUIWaterFall : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Closes at once with no tween. Items go back to this object's local position, hidden and
-	/// unclickable.
+	/// Closes at once, killing any running tween. Items go back to this object's local position,
+	/// hidden and unclickable.
 	/// </summary>
 	void Reset() {
+		if(seq != null) HOTween.Kill(seq);
 		isOpened = false;
 		ExcuteForeach((int index, GameObject item) => {
 			item.transform.localPosition = transform.localPosition;

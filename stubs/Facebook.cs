@@ -12,6 +12,7 @@ namespace Facebook {
 
 	public class FBResult {
 		public string Text;
+		public string Error;
 	}
 
 	public static class FB {

@@ -53,7 +53,7 @@ public class SharingTests {
 	[Fact]
 	public void LikeAsksForThePage() {
 		Assert.True(Answer((callback) => Boaster.FacebookLikePage("http://localhost/page", callback)));
-		Assert.Contains("GET /me/likes object=http://localhost/page", output.ToString());
+		Assert.Contains("POST /me/likes object=http://localhost/page", output.ToString());
 	}
 
 	[Fact]

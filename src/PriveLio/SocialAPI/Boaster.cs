@@ -122,19 +122,20 @@ namespace PriveLio.SocialAPI
             fbDone = false;
 
             var api = "/me/likes";
-            var httpMethod = HttpMethod.GET;
-            // Any SDK callback counts as completion, and the result text is only logged.
+            var httpMethod = HttpMethod.POST;
+            // The SDK callback ends the wait; one that carries an error counts as a failure.
             var fbCallback = new FacebookDelegate(delegate(FBResult result)
             {
                 Debug.Log(result.Text);
-                fbDone = true;
+                fbCancel = result.Error != null;
+                fbDone = !fbCancel;
             });
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("object", url);
 
             FB.API(api, httpMethod, fbCallback, param);
 
-            // The wait ends when the SDK callback sets fbDone or a failure handler sets fbCancel.
+            // The wait ends when the SDK callback or a failure handler sets fbDone or fbCancel.
             // The caller receives fbDone, so a cancel reports false.
             while (fbDone == false && !fbCancel)
                 yield return 0;
@@ -158,7 +159,8 @@ namespace PriveLio.SocialAPI
                 delegate(FBResult result) 
                 {
                     Debug.Log(result.Text);
-                    fbDone = true;
+                    fbCancel = result.Error != null;
+                    fbDone = !fbCancel;
 
                 });
 
@@ -196,7 +198,8 @@ namespace PriveLio.SocialAPI
                 callback: delegate(FBResult result)
                 {
                     Debug.Log(result.Text);
-                    fbDone = true;
+                    fbCancel = result.Error != null;
+                    fbDone = !fbCancel;
 
                 });
 
@@ -227,7 +230,8 @@ namespace PriveLio.SocialAPI
                 delegate(FBResult result)
                 {
                     Debug.Log(result.Text);
-                    fbDone = true;
+                    fbCancel = result.Error != null;
+                    fbDone = !fbCancel;
 
                 }, wwwForm);
 
