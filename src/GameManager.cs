@@ -212,7 +212,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 	
 	void ShowPopup() {
 		Scene.ShowPopup("GameOverPopup", Difficult, (result) => {
-			switch((POPUP_RESULT)(int)result) {
+			switch((POPUP_RESULT)result) {
 				case POPUP_RESULT.MAIN:
 					Scene.ChangeTo("MenuScene");
 				break;
